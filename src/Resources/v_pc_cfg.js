@@ -1,0 +1,2 @@
+/* PC page settings. */
+var PC_CFG = { ws: '/v/pcws' };
