@@ -70,7 +70,7 @@ namespace Solrofen.Tests
         }
 
         [Fact]
-        public void IconIsServedAtTheRootAndUnderV()
+        public void IconAndPngAreServedByTheLowerCasedFileName()
         {
             foreach (string url in new[] { "/favicon.ico", "/v/favicon.ico" })
             {
@@ -82,6 +82,11 @@ namespace Solrofen.Tests
                 Array.Copy(reply, body, icon, 0, icon.Length);
                 Assert.Equal(16, new Icon(new MemoryStream(icon)).Width);
             }
+            byte[] png = GetBytes("/v/img/Info.PNG");
+            string pngHead = Encoding.ASCII.GetString(png);
+            Assert.StartsWith("HTTP/1.1 200 OK\r\nContent-Type: image/png\r\n", pngHead);
+            int start = pngHead.IndexOf("\r\n\r\n") + 4;
+            Assert.Equal(1, new Bitmap(new MemoryStream(png, start, png.Length - start)).Width);
         }
 
         [Fact]

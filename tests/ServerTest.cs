@@ -36,7 +36,7 @@ namespace Solrofen.Tests
 
         protected static byte[] GetBytes(string path)
         {
-            using (TcpClient client = new TcpClient(Host.IP, Config.Port))
+            using (TcpClient client = new TcpClient(Host.IP, Config.Port) { ReceiveTimeout = 5000 })
             {
                 Write(client, "GET " + path + " HTTP/1.1\r\nHost: test\r\n\r\n");
                 MemoryStream ms = new MemoryStream();
