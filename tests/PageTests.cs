@@ -74,19 +74,21 @@ namespace Solrofen.Tests
         {
             foreach (string url in new[] { "/favicon.ico", "/v/favicon.ico" })
             {
-                byte[] reply = GetBytes(url);
-                string head = Encoding.ASCII.GetString(reply);
-                Assert.StartsWith("HTTP/1.1 200 OK\r\nContent-Type: image/x-icon\r\n", head);
-                int body = head.IndexOf("\r\n\r\n") + 4;
-                byte[] icon = new byte[reply.Length - body];
-                Array.Copy(reply, body, icon, 0, icon.Length);
-                Assert.Equal(16, new Icon(new MemoryStream(icon)).Width);
+                Assert.Equal(16, new Icon(ImageBody(url, "image/x-icon")).Width);
             }
-            byte[] png = GetBytes("/v/img/Info.PNG");
-            string pngHead = Encoding.ASCII.GetString(png);
-            Assert.StartsWith("HTTP/1.1 200 OK\r\nContent-Type: image/png\r\n", pngHead);
-            int start = pngHead.IndexOf("\r\n\r\n") + 4;
-            Assert.Equal(1, new Bitmap(new MemoryStream(png, start, png.Length - start)).Width);
+            Assert.Equal(1, new Bitmap(ImageBody("/v/img/Info.PNG", "image/png")).Width);
+        }
+
+        /// <summary>
+        /// Checks the 200 reply and its content type, and gives its body.
+        /// </summary>
+        private static Stream ImageBody(string url, string type)
+        {
+            byte[] reply = GetBytes(url);
+            string head = Encoding.ASCII.GetString(reply);
+            Assert.StartsWith("HTTP/1.1 200 OK\r\nContent-Type: " + type + "\r\n", head);
+            int body = head.IndexOf("\r\n\r\n") + 4;
+            return new MemoryStream(reply, body, reply.Length - body);
         }
 
         [Fact]
