@@ -21,10 +21,17 @@ namespace Solrofen.Tests
     public abstract class ServerTest : IDisposable
     {
         protected readonly Server server = new Server();
+        protected Thread running;
 
         protected ServerTest()
         {
-            new Thread(() => server.Start(Host.IP, Config.Port)) { IsBackground = true }.Start();
+            StartServer();
+        }
+
+        protected void StartServer()
+        {
+            running = new Thread(() => server.Start(Host.IP, Config.Port)) { IsBackground = true };
+            running.Start();
             for (int i = 0; i < 100 && server.Status != ConnectStatus.Open; i++) { Thread.Sleep(50); }
             Assert.Equal(ConnectStatus.Open, server.Status);
         }

@@ -82,7 +82,7 @@ namespace Solrofen.Tests
         }
 
         [Fact]
-        public void StoppingTheServerClosesTheSockets()
+        public void StoppingTheServerClosesTheSocketsEndsStartAndItStartsAgain()
         {
             string reply;
             using (TcpClient pc = OpenWebSocket("/v/pcws", out reply))
@@ -94,6 +94,10 @@ namespace Solrofen.Tests
                 Assert.Equal(8, ReadFrame(pc, out payload));
                 Assert.Equal(-1, ReadFrame(pc, out payload));
             }
+            Assert.True(running.Join(5000));
+
+            StartServer();
+            Assert.Matches("/v/screen\\?su=[A-Za-z0-9]{8}\"", Get("/home"));
         }
 
         [Fact]
@@ -112,7 +116,7 @@ namespace Solrofen.Tests
             using (TcpClient phone = OpenWebSocket("/v/mbws?su=" + key, out reply))
             {
                 Text(phone);
-                byte[] both = Frame(1, "hello").Concat(Frame(1, "#SCF#:::W:400,H:300" + new string(' ', 200))).ToArray();
+                byte[] both = Frame(1, "").Concat(Frame(1, "hello")).Concat(Frame(1, "#SCF#:::W:400,H:300" + new string(' ', 200))).ToArray();
                 phone.GetStream().Write(both, 0, both.Length);
                 AssertJpegFrame(phone);
 

@@ -35,8 +35,8 @@ namespace Solrofen.Screen
         }
 
         /// <summary>
-        /// mm[0] needs at least one non-empty part, so a message made only of separators throws
-        /// IndexOutOfRangeException. For #SCF# with two parts, the second part is split on
+        /// A message that is empty or made only of separators has no parts and matches no case.
+        /// For #SCF# with two parts, the second part is split on
         /// SplitLetter.COMMA and must give W:&lt;n&gt; and H:&lt;n&gt;; a wrong prefix, or a value
         /// that int.Parse rejects, leaves that side unchanged. Every message, #SCF# included, still
         /// reaches the base class.
@@ -44,7 +44,7 @@ namespace Solrofen.Screen
         public override void OnMessage(string message)
         {
             string[] mm = message.Split(WebsocketKeys.KEY_SPLIT, StringSplitOptions.RemoveEmptyEntries);
-            switch (mm[0])
+            switch (mm.Length > 0 ? mm[0] : string.Empty)
             {
                 case "#SCF#":
                     if (mm.Length == 2)

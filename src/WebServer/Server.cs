@@ -97,11 +97,15 @@ namespace Solrofen.WebServer
         /// Blocks the calling thread for the life of the server. It resets the counters, prepares
         /// each existing handler with MakeSecurity8 and ends any open session through Stop, then
         /// listens on the given address with a backlog of 20. Any exception, such as a malformed
-        /// address in IPAddress.Parse or a port in use in TcpListener.Start, ends Start without a
-        /// log entry; if it happens before the listener starts, the status stays Closed.
+        /// address in IPAddress.Parse or a port in use in TcpListener.Start, ends Start with a log
+        /// entry; if it happens before the listener starts, the status stays Closed.
         /// </summary>
         public void Start(string server, int port)
         {
+            // Stop clears the log and the handlers, so a Start after Stop makes them again as the
+            // constructor does.
+            if (Log == null) { Log = new Logger(Config.Local + "\\" + Restrict.GetVersion() + "_trace.log"); }
+            if (_main == null) { _screen = new ScreenHandler() { MainApp = true }; _main = _screen; }
             Log.Info("Start Server On Version : " + Restrict.GetVersion());
             ResetCount();
             if(_mouse != null) { _mouse.MakeSecurity8(); }
@@ -132,8 +136,8 @@ namespace Solrofen.WebServer
                 // still being served on the callback thread.
                 while (true)
                 {
-                    // Stop sets the status to Closed and clears _server, which ends the loop on
-                    // its next pass.
+                    // Stop sets the status to Closed, clears _server and sets the event, which
+                    // ends the loop on its next pass.
                     if (_status != ConnectStatus.Open || _server == null) { break; }
                     tcpClientConnected.Reset();
                     Log.Debug("waiting for a new connection");
@@ -141,9 +145,11 @@ namespace Solrofen.WebServer
                     tcpClientConnected.WaitOne();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                // Read once, as a Stop on another thread may clear Log meanwhile.
+                Logger log = Log;
+                if (log != null) { log.Error("Start failed: " + ex.Message); }
             }
         }
         /// <summary>
@@ -208,6 +214,8 @@ namespace Solrofen.WebServer
                     }
                     _server = null; 
                 }
+                // Wakes Start's loop, which waits for an accept that now never comes.
+                tcpClientConnected.Set();
             }
             _main = null;
 
@@ -243,13 +251,13 @@ namespace Solrofen.WebServer
                 //use life code to avoid build the new when the server is reset
                 cp.Life = _lifecode;
                 // LoadHeader fills Header and Paramter; the request path is read from the
-                // AccessURL entry, and a request without that entry gets no reply.
+                // AccessURL entry, and a request without that entry is closed with no reply.
                 cp.LoadHeader();
-                if (!cp.Header.ContainsKey("AccessURL")) { return; }
+                if (!cp.Header.ContainsKey("AccessURL")) { client.Close(); return; }
                 string url = cp.Header["AccessURL"];
                 Log.Debug("url:" + url);
                 // Checked again because Stop may clear _main while the header is being read.
-                if (_main == null) { return; }
+                if (_main == null) { client.Close(); return; }
 
                 // A websocket request becomes a live connection owned by _main and is not answered
                 // here.
@@ -342,10 +350,10 @@ namespace Solrofen.WebServer
             }
             catch (Exception ex)
             {
-                // After Stop no reply is sent; otherwise the error is logged and the 403 page
-                // written, and any failure while doing so is swallowed, so no exception from this
-                // block leaves the callback.
-                if (_main == null) { return; }
+                // After Stop the client is closed with no reply; otherwise the error is logged and
+                // the 403 page written, and any failure while doing so is swallowed, so no
+                // exception from this block leaves the callback.
+                if (_main == null) { client.Close(); return; }
                 try {
                     Log.Error(ex.Message);
                     this.Err403(client, ex.Message);
