@@ -291,9 +291,8 @@ namespace Solrofen.WebServer
                         Type type = HttpResource.GetObjectType(shortname);
                         if (type != null)
                         {
-                            Object icondata = null;
                             //load file from exe
-                            icondata = Properties.Resources.ResourceManager.GetObject(shortname);
+                            Object icondata = Properties.Resources.ResourceManager.GetObject(shortname);
                             if (icondata != null)
                             {
                                 //write file back to client
@@ -330,9 +329,8 @@ namespace Solrofen.WebServer
                     Type type = HttpResource.GetObjectType(shortname);
                     if (type != null)
                     {
-                        Object icondata = null;
                         //load file from exe
-                        icondata = Properties.Resources.ResourceManager.GetObject(shortname);
+                        Object icondata = Properties.Resources.ResourceManager.GetObject(shortname);
                         if (icondata != null)
                         {
                             //write file back to client
