@@ -451,12 +451,12 @@ namespace Solrofen.WebServer
 
             // Only the first matching suffix adds its set, so the order of the branches matters if
             // one listed URL ends with another.
-            if (url.EndsWith(Defines.GetURL("BTN_MENU_JS")))
+            if (url.EndsWith(Defines.GetURL(Defines.BTN_MENU_JS)))
             {
                 // The menu script receives the literal text false for $APPSETTING$.
                 replace.Add("$APPSETTING$", "false");
             }
-            else if (url.EndsWith(Defines.GetURL("BTN_BTN_JS")))
+            else if (url.EndsWith(Defines.GetURL(Defines.BTN_BTN_JS)))
             {
                 // Each style value is a fragment of a JavaScript object literal. Its properties
                 // are separated by CRLF and end in a trailing comma, so the template can go on
@@ -639,7 +639,7 @@ namespace Solrofen.WebServer
                             "                fntsize: 18,\r\n" +
                             "                optionsfntsize:15,");
             }
-            else if (url.EndsWith(Defines.GetURL("MSG_BOX_JS")))
+            else if (url.EndsWith(Defines.GetURL(Defines.MSG_BOX_JS)))
             {
                 // Both message styles set the panel, shadow and title look; the image message has
                 // a 0 by 0 icon size and txtlen 100, while the text message has a 32 by 32 icon
@@ -677,13 +677,13 @@ namespace Solrofen.WebServer
                             "                fntsize: 18,\r\n" +
                             "                txtlen: 200,");
             }
-            else if (url.EndsWith(Defines.GetURL("COM_WS_JS")))
+            else if (url.EndsWith(Defines.GetURL(Defines.COM_WS_JS)))
             {
                 ///
                 /// for websocket.js hot fix
                 /// 
             }
-            else if (url.EndsWith(Defines.GetURL("HOME_CONNECTIONS")))
+            else if (url.EndsWith(Defines.GetURL(Defines.HOME_CONNECTIONS)))
             {
                 // The connections page receives _main's text description of its current clients.
                 replace.Add("$CONNECTION_CLIENT1$", _main.ClientsToString());
