@@ -44,8 +44,7 @@ namespace Solrofen.Screen
 
         public override bool IsWebSocketURL(string url, Dictionary<string, string> paramter)
         {
-            string html = Defines.GetHTMLByURL(url);
-            return Defines.IsGoodURL(url) && html == string.Empty && IsAllowed(url, paramter);
+            return IsGoodURL(url, paramter) && Defines.GetHTMLByURL(url) == string.Empty;
         }
 
         public override bool IsGoodURL(string url, Dictionary<string, string> paramter)
